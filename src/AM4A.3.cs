@@ -2,7 +2,7 @@
  * Packs motion commands for movers into binary frames and exchanges them with the controller
  * through the shared Pmcxi buffers. Every method runs the same sequence under Pmcxi.PMCXILock. It
  * picks a command code, sizes the payload and allocates a fresh DataBuffer whose first 8 bytes it
- * never writes. It places fields at fixed offsets from index 8, calls SendAndReceiveLORRETORCmd,
+ * never writes. It places fields at fixed offsets from index 8, calls SendAndReceivePMCCmd,
  * and reads results from rcvBuffer before releasing the lock. Parameter structs are marshaled into
  * the pinned buffer with StructureToPtr, and scalars are copied with BitConverter in host byte
  * order. A failed exchange yields -1; otherwise the method returns the controller status read at
@@ -77,7 +77,7 @@ namespace IXTELIX
                 // The send is given xBufSize, the payload length, not the array length. On success
                 // the reply holds the status int at offset 8 and the motion time as a double at
                 // offset 16; bytes 12–15 are not read.
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -139,7 +139,7 @@ namespace IXTELIX
                     Marshal.StructureToPtr(minfo[i], Pmcxi.DataBufPtr, false);
                 }
 
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -210,7 +210,7 @@ namespace IXTELIX
                 byteData = BitConverter.GetBytes(isOverhangAllowed);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 24 + 250 * (sizeof(int) + size), byteData.Length);
 
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -282,7 +282,7 @@ namespace IXTELIX
                 byteData = BitConverter.GetBytes(isOverhangAllowed);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 32 + 250 * (sizeof(int) + size), byteData.Length);
 
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -326,7 +326,7 @@ namespace IXTELIX
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 12, byteData.Length);
                 byteData = BitConverter.GetBytes(signal);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 16, byteData.Length);
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     // The reply holds the status at 8, then four ints from 16 for isBlocked,
                     // motionNum, nextLB and lastLB. The one-element status array is reused as
@@ -410,7 +410,7 @@ namespace IXTELIX
                     byteData = BitConverter.GetBytes(xbotID[i]);
                     Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 32 + i * sizeof(int), byteData.Length);
                 }
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     // The reply holds the status at 8, gSta at 16, QXNum at 20, and then QXNum IDs
                     // from 24 in 4-byte steps. QXID always has 32 entries, and those past QXNum
@@ -466,7 +466,7 @@ namespace IXTELIX
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 12, byteData.Length);
                 byteData = BitConverter.GetBytes(maID);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 16, byteData.Length);
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     // The reply holds the status at 8, state at 16 and cmdNum at 20, with bytes
                     // 12–15 not read.
@@ -512,7 +512,7 @@ namespace IXTELIX
                 byteData = BitConverter.GetBytes(xbotID);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 20, byteData.Length);
 
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -554,7 +554,7 @@ namespace IXTELIX
                 byteData = BitConverter.GetBytes(xbotID);
                 Buffer.BlockCopy(byteData, 0, Pmcxi.DataBuffer, 20, byteData.Length);
 
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];
@@ -741,7 +741,7 @@ namespace IXTELIX
                 }
 
                 // Only the status at reply offset 8 is read, and no trigger state is returned.
-                if (Pmcxi.SendAndReceiveLORRETORCmd(xCmd, xBufSize, xTimeOut, false, true))
+                if (Pmcxi.SendAndReceivePMCCmd(xCmd, xBufSize, xTimeOut, false, true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, status, 0, sizeof(int));
                     rtn = status[0];

@@ -8,7 +8,6 @@
  * from reply offset 16; on failure they return -1.
  */
 using System;
-using System.IO.Ports;
 using System.Runtime.InteropServices;
 
 namespace IXTELIX

@@ -36,7 +36,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock)
             {
 
-                sendcmd = (uint)HostCmd.HostCmdAM4AConfigRoadSpace;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_CONFIG_ROAD_SPACE;
                 sendlen = 0x10;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -74,7 +74,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4ASendXbotToRoad;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_SEND_XBOT_TO_ROAD;
                 sendlen = 0x20; // (4 + 4 + 4 + 4 + 4 + 4 + 4) = 28padded to 32
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -113,7 +113,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AReleaseRoadExit;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_RELEASE_ROAD_EXIT;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -150,7 +150,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AGetRoadSpaceStatus;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_ROAD_SPACE_STATUS;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -197,7 +197,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AGetRoadTrafficStatus;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_ROAD_INFO;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -226,7 +226,7 @@ namespace IXTELIX
         // docking wheel API 
         public int CreateStarWheel(int wheelID, AM4AStarWheelParams swParams)
         {
-            // Shares HostCmdAM4AStarWheel with DeleteStarWheel; sub-command 0 at offset 8 selects
+            // Shares AMXI_FC_AM4A_STAR_WHEEL_CTRL with DeleteStarWheel; sub-command 0 at offset 8 selects
             // creation, and the marshaled AM4AStarWheelParams follows the wheel ID at offset 0x10.
             int ret = 0; // error code
             uint sendcmd; // send cmd to PMC 
@@ -237,7 +237,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock)
             {
 
-                sendcmd = (uint)HostCmd.HostCmdAM4AStarWheel;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_STAR_WHEEL_CTRL;
                 // The argument area is the params size plus 8 bytes for the sub-command and wheel
                 // ID, so the allocated buffer (that plus 8) ends exactly where the structure ends
                 // when it is written at 0x10.
@@ -286,7 +286,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AStarWheel;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_STAR_WHEEL_CTRL;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -320,7 +320,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4ASendXbotToStarWheel;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_SEND_XBOT_TO_WHEEL;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -353,7 +353,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AReleaseStarWheelExit;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_RELEASE_WHEEL_EXIT;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -389,7 +389,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AGetStarWheelStatus;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_WHEEL_STATUS;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -431,7 +431,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                sendcmd = (uint)HostCmd.HostCmdAM4AGetStarWheels;
+                sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_WHEEL_INFO;
                 sendlen = 0x8;
                 rcvlen = 20; /// size of return data = error code read in from pmc
 
@@ -466,14 +466,14 @@ namespace IXTELIX
         }
 
         /// <summary>
-        /// Sends request 0 of HostCmdAM4AManageFunction with the xbot count at offset 0x10, leaving
+        /// Sends request 0 of AMXI_FC_AM4A_PMC_FUNC_CTRL with the xbot count at offset 0x10, leaving
         /// 0xC to 0xF zero; on an error code of 0 it returns the new function ID from offset 0x10
         /// of the reply.
         /// </summary>
         public int StartFunction(int nXbot, out int funcID)
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4AManageFunction;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_PMC_FUNC_CTRL;
             uint sendlen = 0x10;
             uint rcvlen = 0x14;
 
@@ -512,7 +512,7 @@ namespace IXTELIX
         public int EndFunction()
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4AManageFunction;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_PMC_FUNC_CTRL;
             uint sendlen = 0x10;
             uint rcvlen = 0x14;
 
@@ -542,7 +542,7 @@ namespace IXTELIX
         public int DeleteFunction(int funcID)
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4AManageFunction;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_PMC_FUNC_CTRL;
             uint sendlen = 0x10;
             uint rcvlen = 0x14;
 
@@ -573,7 +573,7 @@ namespace IXTELIX
         public int RunFunction(int mode, int funcID, int[] xbotID)
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4ARunFunction;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_RUN_PMC_FUNC;
             // Fixed argument size: the buffer is 0x3F8 + 8 = 1024 bytes, so at most (1024 - 24) /
             // 4 = 250 IDs fit. A longer array makes Buffer.BlockCopy throw ArgumentException, and
             // a null array throws before anything is sent.
@@ -613,7 +613,7 @@ namespace IXTELIX
         public int QueryFunction(int funcID, out AM4AFunctionInfo funcInfo)
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4AQueryFunction;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_QUERY_FUNC_INFO;
             uint sendlen = 0x8; // size of the Query Function's parameters - 1 * int32
             uint rcvlen = 0x14;
             funcInfo = new AM4AFunctionInfo();
@@ -646,7 +646,7 @@ namespace IXTELIX
         public int UndoFunctionCmds(int nCmds)
         {
             int ret = 0;
-            uint sendcmd = (uint)HostCmd.HostCmdAM4AUndoFunctionCmds;
+            uint sendcmd = (uint)AM4ACmdID.AMXI_FC_AM4A_UNDO_FUNC_CMDS;
             uint sendlen = 0x8;
             uint rcvlen = 0x14;
 
@@ -680,7 +680,7 @@ namespace IXTELIX
             {
                 const int ERR_MSG_MAX_SIZE = 3000;
 
-                var sendCmd = (uint)HostCmd.HostCmdAM4ASaveDesign;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_SAVE_DESIGN_TO_PMC;
                 // Example: a 13-byte file gives ceil(13 / 8.0) * 8 = 16, padding 3 and sendLen 32,
                 // so the buffer is 40 bytes with file data at 24 to 36 and zeros after. An empty
                 // array gives size 0, padding 0 and sendLen 16; a null array throws on Length.
@@ -731,7 +731,7 @@ namespace IXTELIX
             fileData = new byte[1];
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4AGetDesignFromPMC;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_DESIGN_FROM_PMC;
                 var sendLen = 0x4u;
 
                 Pmcxi.DataBuffer = new byte[(int)sendLen + 8];
@@ -770,7 +770,7 @@ namespace IXTELIX
         {
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4ASelectDesign;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_ACTIVATE_DESIGN;
                 var sendLen = 0x04u;
                 var rcvLen = 0u;
 
@@ -805,7 +805,7 @@ namespace IXTELIX
         {
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4AAutodrive;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_AUTODRIVE_ONTO_RAILS;
                 // sendLen = 16 + 4n + 4 + 4. For three xbots that is 36, giving a 44-byte buffer
                 // in which the IDs occupy offsets 32, 36 and 40 and offsets 28 to 31 stay zero.
                 var sendLen = (uint)(16 + 4 * xbotIDs.Length + Marshal.SizeOf(regionType) + Marshal.SizeOf(regionID));
@@ -849,7 +849,7 @@ namespace IXTELIX
         {
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4ASendXbotToStation;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_SEND_XBOT_TO_STATION;
                 // Argument area = 24 bytes of IDs and flags, plus the override structure's
                 // marshaled size, plus three 8-byte offsets and 8 bytes for the route ID.
                 var sendLen = (uint)(
@@ -909,7 +909,7 @@ namespace IXTELIX
         {
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4ARecoverAccidentXbotToRail;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_RECOVER_ACCIDENT_TO_RAIL;
                 // Marshal.SizeOf gives 4 for both int and float, so sendLen is 4 + 4 + 4 + 4 = 16
                 // and the buffer is 24 bytes.
                 var sendLen = (uint)(
@@ -947,7 +947,7 @@ namespace IXTELIX
 
             lock (Pmcxi.PMCXILock)
             {
-                var sendCmd = (uint)HostCmd.HostCmdAM4AGetXbotIdInBay;
+                var sendCmd = (uint)AM4ACmdID.AMXI_FC_AM4A_GET_BAY_XBOT_ID;
                 var filterStateCount = filterStates.Length;
 
                 // With k filter states the argument area is 16 + 4k bytes: for k = 2 it is 24, the

@@ -5,9 +5,8 @@ namespace IXTELIX
     using System.Runtime.InteropServices;
     using System.Linq;
 
-    internal class AM4A
+    internal partial class AM4A
     {
-        protected PMCXI Pmcxi;
 
         public int GetXbotIdsInStation(int stationID, XBOTSTATE[] filterStates, out AM4AStationXbotIds stationXbotIds)
         {

@@ -34,7 +34,7 @@ namespace IXTELIX
             // rcvBuffer after the lock is released could pick up another command's reply.
             lock (Pmcxi.PMCXILock)
             {
-                UInt32 cmd = (UInt32)AM4ACmdID.AMXI_FC_AM4M_GET_SPACEDAPART_MOVER_POSITIONS; //3858
+                UInt32 cmd = (UInt32)AM4ACmdID.AMXI_FC_AM4A_GET_SPACED_APART_MOVER_POS; //3858
                 UInt32 dataPayloadSize = 32;
                 UInt32 replyPayloadSize = 32;
 
@@ -151,7 +151,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock)
             {
                 //Send command
-                UInt32 cmd = (UInt32)AM4ACmdID.AMXI_FC_AM4A_SET_SAT_LIMIT;   //2894
+                UInt32 cmd = (UInt32)AM4ACmdID.AMXI_FC_AM4A_SAT_LIMIT_CTRL;   //2894
                 // Three int fields plus a zero word are written after the envelope, so bytes 8 to
                 // 24 are filled. The reply size of 20 differs from the data size.
                 UInt32 dataPayloadSize = 16;
@@ -676,9 +676,9 @@ namespace IXTELIX
         /// Performance query for the given selector and station.
         /// <paramref name="replyData"/> holds the reply payload that follows the 16-byte reply header.
         /// </summary>
-        public int AmslPerfQuery(byte selector, int stationID, out byte[] replyData)
+        public int AmslPerfQuery(int selector, int stationID, out byte[] replyData)
         {
-            // The selector byte is widened to a full int word. The reply is capped by
+            // The selector is sent as a full int word. The reply is capped by
             // AMSLPERFMAXREPLYBYTES rather than the default cap.
             return SendAmslCmd(AM4ACmdID.AMXI_FC_AM4A_AMSL_PERF_QUERY,
                 new int[] { selector, stationID },

@@ -13,7 +13,7 @@ namespace IXTELIX
     using System;
     using System.Runtime.InteropServices;
 
-    internal class AM4A
+    internal partial class AM4A
     {
         /// <summary>
         /// Shared connection object. Its lock, request buffer, pointer and reply buffer are reused

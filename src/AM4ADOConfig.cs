@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Web;
-using FlowControlME.Common;
 
 namespace IXTELIX
 {

@@ -10,20 +10,4 @@ namespace IXTELIX
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
         public AM4AStereotypeBoundaryData[] parameters;
     }
-
-    unsafe struct AM4AStereotypeBoundaryData
-    {
-        public float maxX;
-        public float minX;
-        public float maxY;
-        public float minY;
-        public float maxZ;
-        public float minZ;
-        public float reserved1;
-        public float reserved2;
-        public float reserved3;
-        public float reserved4;
-        public float reserved5;
-        public float reserved6;
-    }
 }

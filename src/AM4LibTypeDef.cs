@@ -400,6 +400,20 @@ namespace IXTELIX
 		HOST,
 		STORED
 	}
+	/// <summary>
+	/// Station status as AmslGetStationStatus reads it, one 4-byte reply word per field.
+	/// </summary>
+	internal struct AM4AAmslStationStatus
+	{
+		public int stationState;
+		public int stationType;
+		public bool isActive;
+		public bool isSkipped;
+		public bool isEmpty;
+		public bool isQueueFull;
+		public bool isOperationBusy;
+		public int bayCount;
+	}
 	[ComVisible(true)]
 	public enum BORDERSTATUS
 	{

@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using IXTELIX;
-using PMD;
 using System.IO;
 using System.Linq;
 

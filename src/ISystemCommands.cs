@@ -292,6 +292,14 @@ namespace IXTELIX
 		ABSOLUTE,
 		RELATIVE
 	}
+	/// <summary>
+	/// Routing region sent with AutodriveOntoRails; NONE (0) is what the overloads without a region send.
+	/// </summary>
+	[ComVisible(true)]
+	public enum ROUTINGREGIONTYPE
+	{
+		NONE = 0
+	}
 
 	/// <summary>
 	/// The system commands interface.

@@ -5,61 +5,6 @@ namespace IXTELIX
 {
     #region Data Structures
 
-    [ComVisible(true)]
-    [StructLayout(LayoutKind.Sequential)]
-    public struct XBotStatus
-    {
-        public int xBotID;
-
-        public double xPosition;			//m
-        public double yPosition;			//m
-        //Reserved
-        //Reserved
-        //Reserved
-        //Reserved
-        //Reserved
-
-        public double rZpositionRad;		//rad
-
-        public int xBotState;				//Deprecated
-        public int levitationState;			//Deprecated
-        public int xBotOperationState;		//Deprecated
-        public int previousOperationState;	//Deprecated
-        public short groupID;				//Deprecated
-        public short queueID;				//Deprecated
-
-        public short status;
-        public short autoLoadingZoneId;
-
-        public int errorCode;
-
-        public short subStatusMask;
-        public short axisStateMask;
-
-        public short assignedStereotypeID;
-        public short movementPerformanceLevel;
-
-        public float payloadkg;
-
-        public float payloadOffsetPositivexDirectionm;
-        public float payloadOffsetNegativexDirectionm;
-        public float payloadOffsetPositiveyDirectionm;
-        public float payloadOffsetNegativeyDirectionm;
-    }
-    [ComVisible(true)]
-    public struct XBotPayloadSettings
-    {
-        public float payloadOffsetPositiveyDirectionm;
-        public float payloadOffsetPositivexDirectionm;
-        public float payloadOffsetNegativeyDirectionm;
-        public float payloadOffsetNegativexDirectionm;
-
-        public float payloadkg;
-        public float payloadCGXm;
-        public float payloadCGYm;
-        public float payloadCGZm;
-    }
-
     [StructLayout(LayoutKind.Sequential)]
     internal struct PMC7DOFPos
     {
@@ -105,13 +50,6 @@ namespace IXTELIX
         public double rx;
         public double ry;
         public double rz;
-    }
-
-    [ComVisible(true)]
-    public struct XBotIDs
-    {
-        public int xBotCount;
-        public int[] xBotIDs;
     }
 
     [StructLayout(LayoutKind.Explicit)]

@@ -266,18 +266,6 @@ namespace IXTELIX
         RESERVED23
     };
 
-    [ComVisibleAttribute(true)]
-    public enum AXISNAMES
-    {
-        AXIS_X = 0,/* x              */
-        AXIS_Y,    /* y              */
-        AXIS_Z,    /* z              */
-        AXIS_RX,   /* Roll rx        */
-        AXIS_RY,   /* Pitch ry       */
-        AXIS_RZ,   /* Yaw rz         */
-        AXIS_LA    /* mobility (LA)  */
-    }
-
     public enum RECOVERXBOTMODE
     {
         RESUME,

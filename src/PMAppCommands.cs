@@ -131,7 +131,7 @@ namespace IXTELIX
 
                 rtn.PmcRtn = (PMCRTN)(Tm4a.GetZoneStatus(zoneID, out stat));
 
-                if (rtn.PmcRtn == PMCRTN.PASS)
+                if (rtn.PmcRtn == PMCRTN.ALLOK)
                 {
                     rtn.XBotCount = stat.xNum;
                     rtn.ZoneState = (ZONESTATE)(stat.state);
@@ -204,9 +204,9 @@ namespace IXTELIX
         /// <param name="queueOp">
         /// <para>An enumeration of type QUEUEOPERATION that defines the dynamic array command 
         /// to be performed. The possible values are as follows:</para>
-        /// <para>CONFIG_QUEUE : 
-        /// This command will configure a dynamic array created with the QUEUE_CREATE 
-        /// command for a specified behavior.</para>
+        /// <para>CREATE_QUEUE : 
+        /// This command will create a dynamic array and configure it 
+        /// for a specified behavior.</para>
         /// <para>DELETE_QUEUE : 
         /// This command is used to delete a previously created queue.</para>  
         /// </param>
@@ -250,7 +250,7 @@ namespace IXTELIX
             {
                 AM4AQueueBufferCtrl queueDef = new AM4AQueueBufferCtrl();
 
-                if (queueOp == QUEUEOPERATION.CONFIG_QUEUE)
+                if (queueOp == QUEUEOPERATION.CREATE_QUEUE)
                 {
                     queueDef.bl.x = queueDefinition.AreaLeftXm;
                     queueDef.bl.y = queueDefinition.AreaBottomYm;
@@ -353,7 +353,7 @@ namespace IXTELIX
 
                 retVal.queueStatus = new QueueStatus();
 
-                if (retVal.PmcRtn == PMCRTN.PASS)
+                if (retVal.PmcRtn == PMCRTN.ALLOK)
                 {
                     if (queueStatus.inSta == 1)
                     {
@@ -412,7 +412,7 @@ namespace IXTELIX
 
                 retValue.queueInfo = new QueueInfo();
 
-                if (retValue.PmcRtn == PMCRTN.PASS)
+                if (retValue.PmcRtn == PMCRTN.ALLOK)
                 {
                     if (queueInfo.inSta == 1)
                     {
@@ -613,7 +613,7 @@ namespace IXTELIX
 
                 retVal.alZoneStatus = new AutoLoadZoneStatus();
 
-                if (retVal.PmcRtn == PMCRTN.PASS)
+                if (retVal.PmcRtn == PMCRTN.ALLOK)
                 {
                     if (stat.eSta == 1)
                     {
@@ -810,7 +810,7 @@ namespace IXTELIX
                 retVal.PmcRtn = (PMCRTN)(Am4a.GetStarWheelStatus(wheelID, out wheelStatus));
                 retVal.WheelStatus = new StarWheelStatus();
 
-                if (retVal.PmcRtn == PMCRTN.PASS)
+                if (retVal.PmcRtn == PMCRTN.ALLOK)
                 {
                     retVal.WheelStatus.State = wheelStatus.state;
                     retVal.WheelStatus.StartLocationX = wheelStatus.start_location.x;

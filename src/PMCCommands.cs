@@ -7,7 +7,6 @@
  * PMC_UNKNOWN instead, so callers must check return codes rather than rely on exceptions. Motion,
  * group and station wrappers fix the station argument, usually to 1 and in a few cases to 0.
  */
-using PMC;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -970,7 +970,7 @@ namespace IXTELIX
             var t = new AmslPerfThroughput { PmcRtn = rtn };
 
             // A failed command returns at once with its own code and every field at its default.
-            if (rtn != PMCRTN.OK)
+            if (rtn != PMCRTN.ALLOK)
 
                 return t;
 

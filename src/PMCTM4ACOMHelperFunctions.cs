@@ -282,6 +282,11 @@ namespace IXTELIX
 
 		TMXI_FC_TM4A_GET_PMNET_COM_CNT = 0xF144,
 		TMXI_FC_TM4A_GET_FDEBUG_INFO = 0xF145,
+		TMXI_FC_TM4A_ACTIVATE_WFIRMW_WIDE = 0xF146,
+
+		TMXI_FC_TM4A_FAST_ACTIVATION = 0xF147,
+		TMXI_FC_TM4A_GET_FAST_ACTIVATION_STATUS = 0xF148,
+		TMXI_FC_TM4A_COUPLING_COMP_CTRL = 0xF149,
 
 		TMXI_FC_TM4A_MAGNETID_DIAG_START = 0xF180,
 		TMXI_FC_TM4A_MAGNETID_DIAG_STATUS = 0xF181,
@@ -622,5 +627,26 @@ namespace IXTELIX
 	{
 		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 200)]
 		public TM4AMacroInfo[] info;
+	}
+
+	/// <summary>
+	/// Return codes of the TM4A wrappers: 0 is the controller's success code, -1 a failed
+	/// exchange, 8193 no mastership (as PMCRTN.NOMASTERSHIP).
+	/// </summary>
+	internal enum error_code
+	{
+		PMC_ER_SUCCESS = 0,
+		PMC_ER_ERROR_UNDEFINED = -1,
+		PMC_ER_ERROR_NO_AUTHORITY = 8193
+	}
+
+	internal enum TILE_INDEX
+	{
+		FLYWAY_TILE_2 = 2
+	}
+
+	internal enum REF_TARGET_PRIORITY
+	{
+		REF_TARGET_PRIORITY_NORMAL = 0
 	}
 }

@@ -7,7 +7,6 @@
  * leaves its later fields at zero. The settings and results classes are plain holders that
  * DynamicPerfEval reads and returns.
  */
-using PMD;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1020,7 +1020,7 @@ namespace IXTELIX
         /// Returns true only when a complete reply for this command is in rcvBuffer; the reply
         /// length comes from the reply header.
         /// </summary>
-        public bool SendAndReceivePMCCmd(uint cmd_id, uint CMDSize, uint RCVSize, bool requestCompressedReply = false, bool bCompressRequest = true)
+        public bool SendAndReceivePMCCmd(uint cmd_id, uint CMDSize, uint RCVSize = 0, bool requestCompressedReply = false, bool bCompressRequest = true)
         {
             InFlightCall call = new InFlightCall(cmd_id, Thread.CurrentThread.ManagedThreadId);
             long sequence = Interlocked.Increment(ref _inFlightSequence);
@@ -1661,7 +1661,7 @@ namespace IXTELIX
             }
         }
         /// <summary>
-        /// Sends GET_PMC_VERNUM with an 8-byte zero payload and reads two 32-bit values from the
+        /// Sends GET_PMC_VER with an 8-byte zero payload and reads two 32-bit values from the
         /// reply body. Returns -1 when the command fails, otherwise the 32-bit value at reply
         /// offset 8.
         /// </summary>
@@ -1678,7 +1678,7 @@ namespace IXTELIX
 
             lock (PMCXILock)
             {
-                cmdId = (uint)TM4ACmdID.TMXI_FC_TM4A_GET_PMC_VERNUM;
+                cmdId = (uint)TM4ACmdID.TMXI_FC_TM4A_GET_PMC_VER;
                 CMDSize = 8;
                 RCVSize = 20;
                 // Sixteen bytes: the 8-byte header that the send fills in, then eight zero bytes
@@ -1725,7 +1725,7 @@ namespace IXTELIX
 
             lock (PMCXILock)
             {
-                cmdId = (uint)TM4ACmdID.TMXI_FC_TM4A_GET_PMC_VERNUM;
+                cmdId = (uint)TM4ACmdID.TMXI_FC_TM4A_GET_PMC_VER;
                 CMDSize = 8;
                 RCVSize = 20;
                 DataBuffer = new byte[CMDSize + 8];

@@ -1003,6 +1003,102 @@ namespace IXTELIX
             return ret;
         }
 
+        public Int32 DefineZoneZLimited(Int32 zID, Double xbl, Double ybl, Double xtr, Double ytr, Double hMax, Double hMin, Int32 zlimit)
+        {
+            UInt32 eCode, IOSource, rCode;
+            Int32 ret;
+
+            lock (Pmcxi.PMCXILock)
+            {
+                eCode = 0x00000A20;
+                IOSource = 56;
+                rCode = 0x14;
+
+                Pmcxi.DataBuffer = new byte[IOSource + 8];
+                Buffer.BlockCopy(BitConverter.GetBytes(zID + zlimit * 65536), 0, Pmcxi.DataBuffer, 8, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(xbl), 0, Pmcxi.DataBuffer, 16, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(ybl), 0, Pmcxi.DataBuffer, 24, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(xtr), 0, Pmcxi.DataBuffer, 32, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(ytr), 0, Pmcxi.DataBuffer, 40, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(hMax), 0, Pmcxi.DataBuffer, 48, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(hMin), 0, Pmcxi.DataBuffer, 56, 8);
+
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false))
+                {
+                    ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
+                }
+                else
+                {
+                    ret = (int)error_code.PMC_ER_ERROR_UNDEFINED;
+                }
+            }
+            return ret;
+        }
+
+        public Int32 FastActivation(Int32 zoneID, Int32 activate, Int32 xbotType, Int32 xbotID, Int32 orientation, Double x, Double y, Int32 flags, Double z)
+        {
+            UInt32 eCode, IOSource, rCode;
+            Int32 ret;
+
+            lock (Pmcxi.PMCXILock)
+            {
+                eCode = 0xF147;
+                IOSource = 48;
+                rCode = 0x14;
+
+                Pmcxi.DataBuffer = new byte[IOSource + 8];
+                Buffer.BlockCopy(BitConverter.GetBytes(zoneID), 0, Pmcxi.DataBuffer, 8, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(activate), 0, Pmcxi.DataBuffer, 12, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(xbotType), 0, Pmcxi.DataBuffer, 16, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(xbotID), 0, Pmcxi.DataBuffer, 20, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(orientation), 0, Pmcxi.DataBuffer, 24, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(flags), 0, Pmcxi.DataBuffer, 28, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(x), 0, Pmcxi.DataBuffer, 32, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(y), 0, Pmcxi.DataBuffer, 40, 8);
+                Buffer.BlockCopy(BitConverter.GetBytes(z), 0, Pmcxi.DataBuffer, 48, 8);
+
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false))
+                {
+                    ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
+                }
+                else
+                {
+                    ret = (int)error_code.PMC_ER_ERROR_UNDEFINED;
+                }
+            }
+            return ret;
+        }
+
+        public Int32 GetFastActivationStatus(Int32 zoneID, out Int32 state, out Int32 xbotID, out Int32 failReason)
+        {
+            UInt32 eCode, IOSource, rCode;
+            Int32 ret;
+            state = 0; xbotID = 0; failReason = 0;
+
+            lock (Pmcxi.PMCXILock)
+            {
+                eCode = 0xF148;
+                IOSource = 8;
+                rCode = 0x1C;
+
+                Pmcxi.DataBuffer = new byte[IOSource + 8];
+                Buffer.BlockCopy(BitConverter.GetBytes(zoneID), 0, Pmcxi.DataBuffer, 8, 4);
+
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false))
+                {
+                    ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
+                    state = BitConverter.ToInt32(Pmcxi.rcvBuffer, 16);
+                    xbotID = BitConverter.ToInt32(Pmcxi.rcvBuffer, 20);
+                    failReason = BitConverter.ToInt32(Pmcxi.rcvBuffer, 24);
+                }
+                else
+                {
+                    ret = (int)error_code.PMC_ER_ERROR_UNDEFINED;
+                }
+            }
+            return ret;
+        }
+
         public Int32 ZoneControl(Int32 zID, Int32 level)
         {
             UInt32 eCode, IOSource, rCode;
@@ -2649,7 +2745,7 @@ namespace IXTELIX
 
                 Marshal.StructureToPtr(xidInput, Pmcxi.DataBufPtr, false);
 
-                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, isExceptionDisabled: true))
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, bCompressRequest: true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, temp, 0, 4);
                     ret = temp[0];
@@ -3038,7 +3134,7 @@ namespace IXTELIX
 
                 Buffer.BlockCopy(BitConverter.GetBytes(trace_id), 0, Pmcxi.DataBuffer, 8, 4);
 
-                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, true, isExceptionDisabled: true))
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, true, bCompressRequest: true))
                 {
                     ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
 
@@ -3701,7 +3797,7 @@ namespace IXTELIX
                 Pmcxi.DataBuffer = new byte[IOSource + 8];
                 Buffer.BlockCopy(BitConverter.GetBytes(Convert.ToInt32(isBlock)), 0, Pmcxi.DataBuffer, 8, 4);
 
-                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, isExceptionDisabled: true))
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, bCompressRequest: true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, temp, 0, 4);
                     ret = temp[0];
@@ -3735,7 +3831,7 @@ namespace IXTELIX
 
                 Pmcxi.DataBuffer = new byte[IOSource + 8];
 
-                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, isExceptionDisabled: true))
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false, bCompressRequest: true))
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, temp, 0, 4);
                     ret = temp[0];
@@ -4828,6 +4924,33 @@ namespace IXTELIX
 
                     errCnt = new short[tmpNXbot];
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, errCnt, 0, tmpNXbot * 2);
+                }
+                else
+                {
+                    ret = (int)error_code.PMC_ER_ERROR_UNDEFINED;
+                }
+            }
+            return ret;
+        }
+
+        public Int32 CouplingCompensationControl(Int32 xbotID, Boolean enable)
+        {
+            UInt32 eCode, IOSource, rCode;
+            Int32 ret;
+
+            lock (Pmcxi.PMCXILock)
+            {
+                eCode = 0xF149;
+                IOSource = 8;
+                rCode = 0x14;
+
+                Pmcxi.DataBuffer = new byte[IOSource + 8];
+                Buffer.BlockCopy(BitConverter.GetBytes(xbotID), 0, Pmcxi.DataBuffer, 8, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes(enable ? 1 : 0), 0, Pmcxi.DataBuffer, 12, 4);
+
+                if (Pmcxi.SendAndReceivePMCCmd(eCode, IOSource, rCode, false))
+                {
+                    ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
                 }
                 else
                 {

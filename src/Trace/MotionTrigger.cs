@@ -2,8 +2,9 @@ namespace IXTELIX.Trace
 {
     internal class MotionTrigger : ITraceTrigger
     {
-        public TRACETRIGGEREVENT trigType { get { return TRACETRIGGEREVENT.MOTION_START_TRIGGER; } }
+        public TRACETRIGGEREVENT TrigType { get { return TRACETRIGGEREVENT.MOTION_START_TRIGGER; } }
         public int XBotID { get; set; }
+        public int ID => XBotID;
         public MotionTrigger(int xBotID)
         {
             XBotID = xBotID;

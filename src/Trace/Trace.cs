@@ -220,9 +220,9 @@ namespace IXTELIX.Trace
         /// <param name="startTriggerEvent">
         /// Start Trigger Event (MotionStartTrigger(),FieldbusTrigger() or SoftwareTrigger())
         /// </param>
-        /// <param name="lorretorCommands">LORRETORCommands Classes (If Null -> AM4A.Am4aStatic, TM4A.Tm4aStatic</param>
+        /// <param name="lorretorCommands">PMCCommands instance (If Null -> AM4A.Am4aStatic, TM4A.Tm4aStatic</param>
         /// <param name="lorretorSamplingTime">LORRETOR Sample Time (If 0 -> 0.001 sec</param>
-        internal SingleTrace(TRACETYPE parameter, int xbotOrFlywayID, double traceDurationSecond, ITraceTrigger startTriggerEvent, LORRETORCommands lorretorCommands = null, double lorretorSamplingTime = 0.001)
+        internal SingleTrace(TRACETYPE parameter, int xbotOrFlywayID, double traceDurationSecond, ITraceTrigger startTriggerEvent, PMCCommands lorretorCommands = null, double lorretorSamplingTime = 0.001)
         {
             // The command objects must be assigned before TraceType is set, because its setter
             // reads the controller version through tm4a.
@@ -274,8 +274,8 @@ namespace IXTELIX.Trace
         /// <param name="xbotOrFlywayID">Mover-ID or Flyway-ID</param>
         /// <param name="startTriggerEvent">Start Trigger Event (MotionStartTrigger())</param>
         /// <param name="endTriggerEvent">Stop Trigger Event (MotionStopTrigger())</param>
-        /// <param name="lorretorCommands">LORRETORCommands Classes (If Null -> AM4A.Am4aStatic, TM4A.Tm4aStatic</param>
-        internal SingleTrace(TRACETYPE parameter, int xbotOrFlywayID, ITraceTrigger startTriggerEvent, ITraceTrigger endTriggerEvent, LORRETORCommands lorretorCommands = null)
+        /// <param name="lorretorCommands">PMCCommands instance (If Null -> AM4A.Am4aStatic, TM4A.Tm4aStatic</param>
+        internal SingleTrace(TRACETYPE parameter, int xbotOrFlywayID, ITraceTrigger startTriggerEvent, ITraceTrigger endTriggerEvent, PMCCommands lorretorCommands = null)
         {
             tm4a = ((lorretorCommands != null) && (lorretorCommands.Tm4a != null)) ? lorretorCommands.Tm4a : TM4A.Tm4aStatic;
             am4a = ((lorretorCommands != null) && (lorretorCommands.Am4a != null)) ? lorretorCommands.Am4a : AM4A.Am4aStatic;
@@ -334,7 +334,7 @@ namespace IXTELIX.Trace
                     // MoverControl, and index 133 & 63 = 5.
                     signalType = (SignalTypeEnum)(((int)value >> 6) & 0x3F);
                     traceTypeIndex = (int)(value) & 0x3F;
-                    tm4a.GetLORRETORVerNumber(out uint ver);
+                    tm4a.GetPMCVerNumber(out uint ver);
                     // For PowerConsumption on a controller reporting version 11678 or later, the
                     // group is forced to TrajectorySwitch instead of the decoded one, which puts
                     // it in context 0 on the TM4A side.
@@ -693,7 +693,7 @@ namespace IXTELIX.Trace
 
         /// <summary>
         /// Binds to the shared static command objects, so traces created here never use a
-        /// LORRETORCommands instance.
+        /// PMCCommands instance.
         /// </summary>
         static TraceHelper()
         {
