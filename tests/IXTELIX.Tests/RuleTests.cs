@@ -70,7 +70,7 @@ namespace IXTELIX.Tests
 
         /// <summary>A controller at another port that answers every request with the header of another command.</summary>
         [Fact]
-        public void ReplyForAnotherCommandDropsTheConnection()
+        public async Task ReplyForAnotherCommandDropsTheConnection()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -93,7 +93,7 @@ namespace IXTELIX.Tests
                 Assert.True(wrong.ConnectToSpecificPMC("127.0.0.1"));
                 Assert.Equal(PMCRTN.NONETWORK, wrong.GainMastership());
                 Assert.Equal(TriState.FALSE, wrong.CheckTCPConnection());
-                Assert.True(serve.Wait(5000));
+                await serve.WaitAsync(TimeSpan.FromSeconds(5));
             }
             finally
             {
