@@ -103,7 +103,7 @@ namespace PmcStandIn
         {
             var listener = new TcpListener(Bind, port);
             listener.Start();
-            open.Add(new Stopper(listener.Stop));
+            open.Add(listener);
             return listener;
         }
 
@@ -226,13 +226,6 @@ namespace PmcStandIn
             lock (open)
                 foreach (IDisposable d in open)
                     try { d.Dispose(); } catch (Exception) { }
-        }
-
-        private sealed class Stopper : IDisposable
-        {
-            private readonly Action stop;
-            public Stopper(Action stop) { this.stop = stop; }
-            public void Dispose() { stop(); }
         }
     }
 }

@@ -55,7 +55,7 @@ namespace IXTELIX.Tests
         /// <summary>The payload of the last request with this id, as int32 words.</summary>
         protected int[] Words(int cmd)
         {
-            byte[] p = standIn.Received.Last(f => (f.Cmd & 0xFFFF) == cmd).Payload;
+            byte[] p = Payload(cmd);
             return Enumerable.Range(0, p.Length / 4).Select(i => BitConverter.ToInt32(p, i * 4)).ToArray();
         }
 
