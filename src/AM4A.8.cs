@@ -232,9 +232,9 @@ namespace IXTELIX
                     {
                         // Bytes 16..N are a null-terminated UTF8 string when nonzero.
                         errMsg = Encoding.UTF8.GetString(Pmcxi.rcvBuffer, 16, 3000);
-                        // TrimEnd removes only trailing nulls. Unlike DecodeSaveConfigReply, this
-                        // does not cut at the first null.
-                        errMsg = errMsg.TrimEnd('\0');
+                        // The text is cut at the first null, as in DecodeSaveConfigReply.
+                        int nullIdx = errMsg.IndexOf('\0');
+                        if (nullIdx >= 0) errMsg = errMsg.Substring(0, nullIdx);
                         errMsg = errMsg.Replace("\n", Environment.NewLine);
                     }
                     // errMsg is filled only when the controller code is nonzero, and it stays

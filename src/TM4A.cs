@@ -1214,7 +1214,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock)
             {
                 eCode = 0x00000A26;
-                IOSource = 392;
+                IOSource = 400;
                 rCode = 0x14;
 
                 Pmcxi.DataBuffer = new byte[IOSource + 8];
@@ -1292,7 +1292,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock)
             {
                 eCode = 0x00000A26;
-                IOSource = 392;
+                IOSource = 400;
                 rCode = 0x14;
 
                 Pmcxi.DataBuffer = new byte[IOSource + 8];

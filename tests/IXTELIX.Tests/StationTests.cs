@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using IXTELIX;
 using Xunit;
 
@@ -102,6 +103,12 @@ namespace IXTELIX.Tests
             Assert.Equal(new[] { 2, 2 }, Words(0xC67));
             Assert.Equal(new[] { 3148, 3148, 3170, 3171, 3172, 3173, 3149, 3150, 3151, 3152, 3153, 3154, 3155, 3156, 3157, 3158, 3159, 3160, 3161, 3162, 3163, 3164, 3165, 3166, 3167, 3174, 3175, 3175 }, Sent());
             Assert.Equal(new[] { 2, 2, 0, 0 }, Words(3152));
+            standIn.SetReply(3172, 0, Encoding.ASCII.GetBytes(new string('x', 2000)));
+            pmc.AmslGetConfigInfo();
+            standIn.SetReply(3148, 7, Encoding.ASCII.GetBytes("no bays\nline 7\0"));
+            AmslConfigureRtn configure = pmc.AmslConfigureWithMessage(new byte[] { 1 });
+            Assert.Equal((PMCRTN)7, configure.PmcRtn);
+            Assert.Equal("no bays" + Environment.NewLine + "line 7", configure.ErrMsg);
         }
 
         [Fact]

@@ -54,7 +54,11 @@ namespace IXTELIX.Tests
             Assert.Equal(PMCRTN.ALLOK, pmc.ZoneControl(1, ZONEOPERATION.ACTIVATE_ZONE));
             Assert.Equal(PMCRTN.ALLOK, pmc.ZoneFenceControl(1, FENCEOPERATION.BUILD_FENCE));
             Assert.Equal(PMCRTN.ALLOK, pmc.OverrideZone(1, 0.5, 0.5));
-            Assert.Equal(PMCRTN.ALLOK, pmc.AddXBotsToZone(1, new[] { XBOTTYPE.M306 }, new[] { 0.06 }, new[] { 0.06 }));
+            double[] y = new double[32];
+            y[31] = 0.5;
+            Assert.Equal(PMCRTN.ALLOK, pmc.AddXBotsToZone(1, new XBOTTYPE[32], new double[32], y));
+            Assert.Equal(400, Payload(0xA26).Length);
+            Assert.Equal(0.5f, BitConverter.ToSingle(Payload(0xA26), 396));
             Assert.Equal(PMCRTN.ALLOK, pmc.RemoveXBotsFromZone(1));
             ZoneStatusReturn status = pmc.GetZoneStatus(1);
             Assert.Equal(ZONESTATE.ACTIVATED_FENCED, status.ZoneState);
