@@ -441,7 +441,7 @@ namespace IXTELIX
                 }
                 
                 Buffer = BitConverter.GetBytes(jog_acc);
-                System.Buffer.BlockCopy(Buffer, 0, Pmcxi.DataBuffer, 64, Buffer.Length);
+                System.Buffer.BlockCopy(Buffer, 0, Pmcxi.DataBuffer, 68, Buffer.Length);
 
                 if (Pmcxi.SendAndReceivePMCCmd(cmdCode, sndBufferSize, rcvBufferSize, false, true))
                 {
