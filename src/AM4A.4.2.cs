@@ -755,7 +755,7 @@ namespace IXTELIX
             lock (Pmcxi.PMCXILock) {
                 code = (uint)2844;
                 sizeofA = Marshal.SizeOf<AM4ADIConfigParams>(car);
-                length = (uint)((sizeof(Int32)*2) + (5*sizeofA));
+                length = (uint)((sizeof(Int32)*2) + (Math.Max(5, Math.Min(diNum, 22))*sizeofA));
                 timeout = (uint)20; // 20 seconds
                 Pmcxi.DataBuffer = new Byte[length + 8];
 
