@@ -188,7 +188,7 @@ namespace IXTELIX
 			lock (Pmcxi.PMCXILock)
 			{
 				size = Marshal.SizeOf(conf);
-				cmdSize = 8 + (uint)(5 * size);
+				cmdSize = 8 + (uint)(Math.Max(5, Math.Min(diNum, 22)) * size);
 				rcvSize = 20;
 
 				Pmcxi.DataBuffer = new byte[cmdSize + 8];
