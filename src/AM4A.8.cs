@@ -231,7 +231,8 @@ namespace IXTELIX
                     if (pmcError != 0)
                     {
                         // Bytes 16..N are a null-terminated UTF8 string when nonzero.
-                        errMsg = Encoding.UTF8.GetString(Pmcxi.rcvBuffer, 16, 3000);
+                        int errLen = Math.Min(3000, Math.Min(BitConverter.ToInt32(Pmcxi.rcvBuffer, 4), Pmcxi.rcvBuffer.Length - 16));
+                        errMsg = errLen > 0 ? Encoding.UTF8.GetString(Pmcxi.rcvBuffer, 16, errLen) : string.Empty;
                         // The text is cut at the first null, as in DecodeSaveConfigReply.
                         int nullIdx = errMsg.IndexOf('\0');
                         if (nullIdx >= 0) errMsg = errMsg.Substring(0, nullIdx);
