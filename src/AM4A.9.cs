@@ -123,9 +123,9 @@ namespace IXTELIX
                 Buffer.BlockCopy(temp, 0, Pmcxi.DataBuffer, 12, temp.Length);  // ws
                 temp = BitConverter.GetBytes(carID);
                 Buffer.BlockCopy(temp, 0, Pmcxi.DataBuffer, 16, temp.Length);  // car
-                temp = BitConverter.GetBytes(wsID);
+                temp = BitConverter.GetBytes(0);
                 Buffer.BlockCopy(temp, 0, Pmcxi.DataBuffer, 20, temp.Length);  // mode
-                temp = BitConverter.GetBytes(wsID);
+                temp = BitConverter.GetBytes(0);
                 Buffer.BlockCopy(temp, 0, Pmcxi.DataBuffer, 24, temp.Length);  // type
 
                 GCHandle datahandle = GCHandle.Alloc(Pmcxi.DataBuffer, GCHandleType.Pinned);
