@@ -239,9 +239,9 @@ namespace IXTELIX
                 Buffer.BlockCopy(buffer, 0, this.Pmcxi.DataBuffer, 12, buffer.Length);
                 buffer = BitConverter.GetBytes(carID);
                 Buffer.BlockCopy(buffer, 0, this.Pmcxi.DataBuffer, 0x10, buffer.Length);
-                buffer = BitConverter.GetBytes(wsID);
+                buffer = BitConverter.GetBytes(0);
                 Buffer.BlockCopy(buffer, 0, this.Pmcxi.DataBuffer, 20, buffer.Length);
-                buffer = BitConverter.GetBytes(wsID);
+                buffer = BitConverter.GetBytes(0);
                 Buffer.BlockCopy(buffer, 0, this.Pmcxi.DataBuffer, 0x18, buffer.Length);
                 GCHandle handle = GCHandle.Alloc(this.Pmcxi.DataBuffer, GCHandleType.Pinned);
                 this.Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(this.Pmcxi.DataBuffer, 0x20);
