@@ -65,7 +65,8 @@ namespace BriviVia
 
         internal bool AutoSearchAndConnectToPmcUpdater()
         {
-            if (updateServerConnection.ScanPmcByUdpBroadcastWithMaximumTries(1, 1, true, true).Count == 1) return true; // found the updater
+            List<IPEndPoint> foundUpdaters = updateServerConnection.ScanPmcByUdpBroadcastWithMaximumTries(1, 1, true, true);
+            if (foundUpdaters.Count == 1) { currentlyConnectedServerIp = foundUpdaters[0].Address.ToString(); return true; } // found the updater
             else return false; // didn't find the updater
         }
 
@@ -150,8 +151,10 @@ namespace BriviVia
             {
                 StartAutoMessagingEngineWithInitialMessageAsync("TriggerFileEvent");
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                _pmcUpdateResult = PmcUpdateResult.FAILED_EXCEPTION;
+                _pmcUpdateResultDetail = "Exceptions from PMC update" + e.Message;
             }
         }
 
@@ -288,6 +291,7 @@ namespace BriviVia
                             for (int i = 0; i < retryInSeconds; i++) //wait till server's reboot
                             {
                                 BusyContent = "Rebooting..." + (retryInSeconds - i).ToString() + "s";
+                                System.Threading.Thread.Sleep(1000);
                                 if (updateServerConnection.GetServerCanBePing())
                                 {
                                     BusyContent = "Reboot completed";
