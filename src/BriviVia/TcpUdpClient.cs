@@ -110,11 +110,14 @@ namespace BriviVia
                     }
                 }
 
+                if (stopIfFoundOne && updateServersFound.Count > 0)
+                    break;
+
                 UdpPort++;
                 if ((UdpPort - DEFAULT_UDP_PORT) >= searchDepth)
                     UdpPort = DEFAULT_UDP_PORT;
             }
-            return updateServersFound;
+            return updateServersFound.Distinct().ToList();
         }
         internal List<IPEndPoint> udpBroadcastFromSinglePortAllAdpaters(string ClientMessage, bool stopIfFoundOne = false, bool connectTcp = false)
         {
@@ -226,6 +229,8 @@ namespace BriviVia
 
         private bool ConnectToTcp(IPEndPoint serverEp, int listeningPort)
         {
+            if (ConnectedClient != null)
+                ConnectedClient.Close();
             ConnectedClient = new TcpClient(serverEp.Address.ToString(), listeningPort);
             if (ConnectedClient.Connected)
             {
@@ -422,9 +427,10 @@ namespace BriviVia
         {
             try
             {
-                if (GetIsConnected())
+                if (ConnectedClient != null)
                 {
-                    ConnectedClient.Client.Close(0);
+                    if (GetIsConnected())
+                        ConnectedClient.Client.Close(0);
                     ConnectedClient.Close();
                     connectedServerEp = NullIPEndPoint;
                 }
@@ -488,13 +494,14 @@ namespace BriviVia
             byte[] bytesToSend;
             NetworkStream nwStream;
             TcpClient client = ConnectedClient;//get the stream
+            FileStream fileToSend = null;
             try
             {
                 nwStream = client.GetStream();//get the stream_end
 
                 //***********************************open the file in the path variable and read it byte by byte and send it to server*****/
                 string md5 = checkMD5(filePath);
-                FileStream fileToSend = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                fileToSend = new FileStream(filePath, FileMode.Open, FileAccess.Read);
 
                 int transferTimesMB = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(fileToSend.Length) / Convert.ToDouble(1048576)));
                 int totalCountRemain = (int)fileToSend.Length;
@@ -543,6 +550,11 @@ namespace BriviVia
             catch (Exception)
             {
                 return "error$ResetAutoUpdate$(Local error)File transfer failure.";
+            }
+            finally
+            {
+                if (fileToSend != null)
+                    fileToSend.Close();
             }
             return ServerResponse;
         }
