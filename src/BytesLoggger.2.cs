@@ -43,7 +43,7 @@ namespace IXTELIX
             try
             {
                 this.sharedLogFileName = Path.GetFileName(logFilePath);
-                this.sharedLogFileDirectory = Path.GetDirectoryName(logFilePath);
+                this.sharedLogFileDirectory = Path.GetDirectoryName(Path.GetFullPath(logFilePath));
 
                 logTimer.Start();
             }
@@ -88,6 +88,8 @@ namespace IXTELIX
             {
 
                 logTimer.Stop();
+                lock (bufferLocker)
+                {
                 if (this._saveToFileBufferList.Count > 0)
                 {
 
@@ -119,6 +121,7 @@ namespace IXTELIX
 
 
                 }//if (this._saveToFileBufferList.Count > 0)
+                }//lock (bufferLocker)
             }
             catch (Exception ex)
             {
