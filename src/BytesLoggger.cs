@@ -155,6 +155,14 @@ namespace IXTELIX
 
                 sharedLogFileDirectory = Path.GetDirectoryName(logFilePath);
 
+                if (string.IsNullOrEmpty(sharedLogFileDirectory))
+
+                {
+
+                    sharedLogFileDirectory = ".";
+
+                }
+
 
 
                 // start log timer
@@ -261,6 +269,10 @@ namespace IXTELIX
 
 
 
+                lock (this.bufferLocker)
+
+                {
+
                 // get bytes list count
 
                 int logBytesListCount = this._saveToFileBufferList.Count;
@@ -343,6 +355,8 @@ namespace IXTELIX
                         _saveToFileBufferList.RemoveRange(0, logBytesListCount);
 
                     }
+
+                }
 
                 }
 
