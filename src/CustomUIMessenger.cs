@@ -76,6 +76,7 @@ namespace IXTELIX
                         // The mutex is released before the delay, but the delay sits inside the
                         // mapping's using block, so the region stays open for that second.
                         mutex.ReleaseMutex();
+                        mutex.Dispose();
 
                         await Task.Delay(1000);// Custom UI Messege application work with polling, so we need to wait to be sure that the message is received to avoid losing messages
                     }
@@ -108,6 +109,7 @@ namespace IXTELIX
                         binaryWriter.Write(-1);//Special value to start a clear command!
                     }
                     mutex.ReleaseMutex();
+                    mutex.Dispose();
                     await Task.Delay(1000);// Custom UI Messege application work with polling, so we need to wait to be sure that the message is received to avoid losing messages
                 }
             }
