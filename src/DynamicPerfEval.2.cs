@@ -112,6 +112,7 @@ namespace IXTELIX
                         {
                             dCalcMotionStart = userPath.StartingYm;
                             dCalcMotionEnd = userPath.EndingYm;
+                            motionArrayPosnIndex = cnCmdPosAxis2 - 1;
                         }
                         break;
                 }
@@ -461,10 +462,12 @@ namespace IXTELIX
             double measSumRMS = 0.0;
             double measDeltaSumRMS = 0.0;
             double measSum = 0.0;
-            int dataLength = endingPos - startingPos + 1;
+            int dataLength = endingPos - startingPos;
 
-            if (dataLength > 0)
+            if (dataLength > 0 && startingPos >= 0)
             {
+                data.Max = inputPositions[startingPos];
+                data.Min = inputPositions[startingPos];
                 //find the mean
                 for (int i = startingPos; i < endingPos; i++)
                 {
