@@ -46,9 +46,8 @@ namespace IXTELIX
                 double startCheck, endCheck;
                 int FirstAxis;
                 
-                // CGXY and CGZ track channel 0 for X or channel 1 for Y, with CGZ using the second
-                // path coordinates; every other type tracks channel 0, with thresholds from the
-                // chosen direction.
+                // Every type tracks channel 0 for X or channel 1 for Y; CGZ uses the second path
+                // coordinates, the others the first.
                 switch (testType) // clunky, but specify the endpoints and first and/or second run of motion start and end
                 {
                     case DynamicTestType.CGXY:
@@ -88,6 +87,7 @@ namespace IXTELIX
                         }
                         else
                         {
+                            FirstAxis = 1;
                             startCheck = userPath.StartingYm;
                             endCheck = userPath.EndingYm;
                         }
@@ -430,8 +430,8 @@ namespace IXTELIX
 
         /// <summary>
         /// Sums run from startingPos up to but not including endingPos and are divided by endingPos
-        /// - startingPos + 1. For example, values 2 and 4 in a window from 0 to 2 give Mean 2 and
-        /// RMSMean about 2.58.
+        /// - startingPos. For example, values 2 and 4 in a window from 0 to 2 give Mean 3 and
+        /// RMSMean about 3.16.
         /// </summary>
         private static EvaluationResults AnalyzeSingleAxis(double[] inputPositions, int startingPos, int endingPos)
         {
@@ -441,14 +441,14 @@ namespace IXTELIX
             double squaredtotal = 0;
             double DeltaTotal = 0;
 
-            int samples = endingPos - startingPos + 1;
+            int samples = startingPos < 0 ? 0 : endingPos - startingPos;
             if (samples > 0)
             {
+                result.Max = inputPositions[startingPos];
+                result.Min = inputPositions[startingPos];
                 // do a baisc loop through to analyze the data
                 for (int i = startingPos; i < endingPos; i++)
                 {
-                    // Max and Min start at zero, so Max is never below zero and Min never above
-                    // it.
                     if(inputPositions[i] > result.Max)
                     {
                         result.Max = inputPositions[i];
