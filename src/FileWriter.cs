@@ -1,7 +1,7 @@
 /*
  * Writes text lines or raw bytes to a file path, creating its directory when needed.
- * SaveStringsToFile queues the write on a background task and returns at once, and one static lock
- * serialises all such writes. SaveBytesToFile writes synchronously and reports success.
+ * SaveStringsToFile queues the write on a background task behind the one queued before it and
+ * returns at once, so such writes run one at a time, in call order. SaveBytesToFile writes synchronously and reports success.
  */
 using System;
 
@@ -24,6 +24,9 @@ namespace IXTELIX
         // Generate locker
 
         private static object fileLocker = new object();
+
+        // Last queued write, so that queued writes run in call order
+        private static Task lastWriteTask = Task.FromResult(0);
 
 
 
@@ -55,10 +58,9 @@ namespace IXTELIX
 
             {
 
-                // A path that GetDirectoryName rejects ends the call without writing or reporting
-                // anything. The directory creation below sits outside any try, so its exceptions
-                // reach the caller.
-                return;
+                // A path that GetDirectoryName rejects ends the call without writing, and its
+                // exception reaches the caller, as do those of the directory creation below.
+                throw;
 
             }
 
@@ -66,7 +68,7 @@ namespace IXTELIX
 
             // check directory path exist
 
-            if (!Directory.Exists(localDirectoryPath))
+            if (!string.IsNullOrEmpty(localDirectoryPath) && !Directory.Exists(localDirectoryPath))
 
             {
 
@@ -80,7 +82,9 @@ namespace IXTELIX
 
             // write data to csv files via task
 
-            Task.Run(() =>
+            lock (fileLocker)
+            {
+            lastWriteTask = lastWriteTask.ContinueWith(_ =>
 
             {
 
@@ -131,7 +135,8 @@ namespace IXTELIX
 
                 }
 
-            });
+            }, TaskScheduler.Default);
+            }
 
         }
 
@@ -163,7 +168,7 @@ namespace IXTELIX
 
                 // check directory path exist
 
-                if (!Directory.Exists(localDirectoryPath))
+                if (!string.IsNullOrEmpty(localDirectoryPath) && !Directory.Exists(localDirectoryPath))
 
                 {
 
