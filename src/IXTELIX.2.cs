@@ -637,6 +637,7 @@ namespace IXTELIX
         public MoverRefNotValidException(int xbotIndex)
             : base("Data error: PmcRtn.XbotIndex (" + xbotIndex + ") is not a valid mover reference")
         {
+            XBotIndex = xbotIndex;
         }
 
         public MoverRefNotValidException(string message)
