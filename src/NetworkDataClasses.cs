@@ -29,6 +29,10 @@ namespace IXTELIX
                 if (IPAddress.TryParse(value, out ipLocal)==false)
                 {
                     //not a valid IP address, means can be "", or invalid input
+                    if (!String.IsNullOrEmpty(value))
+                    {
+                        throw new ArgumentException("Invalid IP Address");
+                    }
                     this._ipAddress = value;
                     return;
                 }
