@@ -1594,6 +1594,7 @@ namespace IXTELIX
 					|| targetsXMeters == null || targetsXMeters.Length < xbotCount
 					|| targetsYMeters == null || targetsYMeters.Length < xbotCount
 					|| finalSpeedsMetersPs == null || finalSpeedsMetersPs.Length < xbotCount
+					|| maxSpeedsMetersPs == null || maxSpeedsMetersPs.Length < xbotCount
 					|| maxAccelerationMetersPs2 == null || maxAccelerationMetersPs2.Length < xbotCount)
 				{
 					rtn.TravelTimeSecs = 0;
@@ -1761,7 +1762,7 @@ namespace IXTELIX
 				settings[2].value = (float)payload.payloadDimensionXm;
 				settings[3].propertyID = 5;
 				settings[3].value = (float)payload.payloadDimensionYm;
-				int propertyCount = 3;
+				int propertyCount = 4;
 				int[] moverIDs = new int[] { xbotID, xbotID, xbotID, xbotID };
 				return (PMCRTN)Am4a.SetMoverProperty(propertyCount, moverIDs, settings);
 			}
