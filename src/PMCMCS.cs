@@ -710,9 +710,9 @@ namespace IXTELIX
                     if (strIndex == "0")
                     {
                         byte[] buffer = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(var);
-                        if (var.Length < len)
+                        if (buffer.Length < len)
                         {
-                            Buffer.BlockCopy(buffer, 0, data, address, var.Length);
+                            Buffer.BlockCopy(buffer, 0, data, address, buffer.Length);
                         }
                         else
                         {
@@ -740,9 +740,9 @@ namespace IXTELIX
                         if (result == 0)
                         {
                             byte[] buffer = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(var);
-                            if (var.Length < len)
+                            if (buffer.Length < len)
                             {
-                                Buffer.BlockCopy(buffer, 0, data, address, var.Length);
+                                Buffer.BlockCopy(buffer, 0, data, address, buffer.Length);
                             }
                             else
                             {
@@ -1370,7 +1370,7 @@ namespace IXTELIX
         private void GetVariableDepth(string vName, out int depth, out string[] cName)
         {
             char[] charBuffer = vName.ToCharArray();
-            char[] bBuffer = new char[50];
+            char[] bBuffer = new char[vName.Length];
             string str;
             int count = 0;
             cName = new string[10];
