@@ -286,6 +286,7 @@ namespace IXTELIX
                 if (_tcpClient.Connected == true)
                 {
                     this.previouslyConnected = true;
+                    this.isCableDisconnected = false;
                     if (_isConnected != true)
                     {
                         _isConnected = true;
