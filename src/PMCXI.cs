@@ -50,8 +50,8 @@ namespace IXTELIX
         private int _serverPort = 0;
 
         /// <summary>
-        /// Set when a connection that had been established is found lost. After that,
-        /// ConnectPMC(bool) waits 5 s before each broadcast.
+        /// Set when a connection that had been established is found lost, and cleared by the next
+        /// successful connect. While set, ConnectPMC(bool) waits 5 s before each broadcast.
         /// </summary>
         public bool IsTCPCableDisconnected
         {
@@ -301,7 +301,7 @@ namespace IXTELIX
                     if (IsTCPCableDisconnected)
                     {
                         // Once a loss has been recorded, this delay is paid on every discovery
-                        // attempt.
+                        // attempt until a connect succeeds.
                         Thread.Sleep(5000); // we should wait more time in case the IP has been reconfigured.                
                     }
                     string rtnString = SendMultiUDPBoardcast(isApp);
@@ -389,7 +389,7 @@ namespace IXTELIX
                     // connect.
                     if (_isConnected || (_tcpClient != null && _tcpClient.Client != null))  //if the tcp client object is open resent connection first
                     {
-                        if (DisconnectPMC())
+                        if (DisconnectPMC() && _isConnected)
                         {
                             _isConnected = false;
                             ConnectionEventTrigger();
@@ -439,6 +439,7 @@ namespace IXTELIX
                     // a real reply enables the early unreachable check.
                     _isPingUsable = PingPMC(PINGTIMEOUT) == true; // the fallback only exists if the ping is answered
                     previouslyConnected = true;
+                    isCableDisconnected = false;
                     if (_isConnected != true)
                     {
                         _isConnected = true;
@@ -1209,8 +1210,10 @@ namespace IXTELIX
                             catch (Exception ex)
                             {
                                 // On failure the compressed reply stays in rcvBuffer and the
-                                // method still returns true.
+                                // method returns false.
                                 Diag("Failed to decompress data. " + ex.Message);
+                                errMessage = "Failed to decompress data. " + ex.Message;
+                                return false;
                             }
                         }
 
@@ -1707,7 +1710,8 @@ namespace IXTELIX
 
         /// <summary>
         /// Sends the same command and request as the two-value overload and reads three more 32-bit
-        /// values from the body at 0x18, 0x1C and 0x20, twenty body bytes in all.
+        /// values from the body at 0x18, 0x1C and 0x20, each only when the reply body reaches it;
+        /// a value the body lacks stays 0.
         /// </summary>
         public int GetPMCVerNumber(out uint tmsVer, out uint pmVer, out uint commitHash, out uint buildConfig, out uint flags)
         {
@@ -1738,12 +1742,22 @@ namespace IXTELIX
                     tmsVer = u[0];
                     Buffer.BlockCopy(rcvBuffer, 0x14, u, 0, 4);
                     pmVer = u[0];
-                    Buffer.BlockCopy(rcvBuffer, 0x18, u, 0, 4);
-                    commitHash = u[0];
-                    Buffer.BlockCopy(rcvBuffer, 0x1C, u, 0, 4);
-                    buildConfig = u[0];
-                    Buffer.BlockCopy(rcvBuffer, 0x20, u, 0, 4);
-                    flags = u[0];
+                    int bodyLen = BitConverter.ToInt32(rcvBuffer, 4);
+                    if (bodyLen >= 12)
+                    {
+                        Buffer.BlockCopy(rcvBuffer, 0x18, u, 0, 4);
+                        commitHash = u[0];
+                    }
+                    if (bodyLen >= 16)
+                    {
+                        Buffer.BlockCopy(rcvBuffer, 0x1C, u, 0, 4);
+                        buildConfig = u[0];
+                    }
+                    if (bodyLen >= 20)
+                    {
+                        Buffer.BlockCopy(rcvBuffer, 0x20, u, 0, 4);
+                        flags = u[0];
+                    }
                 }
                 else
                 {
