@@ -564,6 +564,7 @@ namespace IXTELIX
             }
             catch (Exception)
             {
+                rtn.PmcRtn = PMCRTN.EXCEPTION;
                 rtn.XBotCount =-1;
                 rtn.XBotIDs = new int[]{};
                 rtn.SectorState = SECTORSTATE.UNKNOWN;
@@ -1210,6 +1211,7 @@ namespace IXTELIX
                     targetsXMeters == null || targetsXMeters.Length < xbotCount ||
                     targetsYMeters == null || targetsYMeters.Length < xbotCount ||
                     finalSpeedsMetersPs == null || finalSpeedsMetersPs.Length < xbotCount ||
+                    maxSpeedsMetersPs == null || maxSpeedsMetersPs.Length < xbotCount ||
                     maxAccelerationMetersPs2 == null || maxAccelerationMetersPs2.Length < xbotCount)
                 {
                     ret.TravelTimeSecs = 0;
@@ -1378,7 +1380,7 @@ namespace IXTELIX
                 moverSettingsArray[3].propertyID = 5;
                 moverSettingsArray[3].value = (float)payload.payloadDimensionYm;
 
-                int dataNumber = 3;
+                int dataNumber = 4;
 
                 int[] moverIDs = { xbotID, xbotID, xbotID, xbotID };
 
