@@ -2750,8 +2750,10 @@ namespace IXTELIX
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, temp, 0, 4);
                     ret = temp[0];
 
+                    GCHandle rcvPtr = GCHandle.Alloc(Pmcxi.rcvBuffer, GCHandleType.Pinned);
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.rcvBuffer, 16);
                     resultXIDFromKey = (TM4ASetXIDFromKeyResult)(Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4ASetXIDFromKeyResult)));
+                    rcvPtr.Free();
 
                     isExisting = resultXIDFromKey.isExistingXbot.Take((int)xidInput.numXbots).Select(x => x == 1).ToArray();
                 }
@@ -2817,8 +2819,10 @@ namespace IXTELIX
                 {
                     ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
 
+                    GCHandle rcvPtr = GCHandle.Alloc(Pmcxi.rcvBuffer, GCHandleType.Pinned);
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.rcvBuffer, 16);
                     TM4AGetAllMoverScanStatus resultScanStatus = (TM4AGetAllMoverScanStatus)(Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4AGetAllMoverScanStatus)));
+                    rcvPtr.Free();
 
                     isScanned = resultScanStatus.scanStatus.Take((int)resultScanStatus.numXbots).Select(x => x != 0).ToArray();
                     xbotIDs = resultScanStatus.xbotIDs.Take((int)resultScanStatus.numXbots).Select(x => x).ToArray();
@@ -2854,8 +2858,10 @@ namespace IXTELIX
                 {
                     ret = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
 
+                    GCHandle rcvPtr = GCHandle.Alloc(Pmcxi.rcvBuffer, GCHandleType.Pinned);
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.rcvBuffer, 16);
                     TM4AGetAllMoverScanXIDStruct resultScanXID = (TM4AGetAllMoverScanXIDStruct)(Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4AGetAllMoverScanXIDStruct)));
+                    rcvPtr.Free();
 
                     numMovers = (int)resultScanXID.numXbots;
                     rfidLow = resultScanXID.rfidLow.ToArray();
@@ -3334,7 +3340,7 @@ namespace IXTELIX
 
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, temp, 0, 4);
                     nFlw = temp[0];
-                    if ((nFlw > 0) && (nFlw < 200))
+                    if ((nFlw > 0) && (nFlw <= 200))
                     {
                         Cnt = new Int32[nFlw];
                         Buffer.BlockCopy(Pmcxi.rcvBuffer, 24, Cnt, 0, (Int32)(nFlw * 4));
@@ -3377,7 +3383,7 @@ namespace IXTELIX
 
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, temp, 0, 4);
                     nFlw = temp[0];
-                    if ((nFlw > 0) && (nFlw < 200))
+                    if ((nFlw > 0) && (nFlw <= 200))
                     {
                         Cnt = new Int32[nFlw];
                         cfgSta = new Int16[nFlw];
@@ -3420,7 +3426,7 @@ namespace IXTELIX
 
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, temp, 0, 4);
                     nFlw = temp[0];
-                    if (nFlw > 0 && nFlw < 200)
+                    if (nFlw > 0 && nFlw <= 200)
                     {
                         Cnt = new UInt16[nFlw, 4];
                         Buffer.BlockCopy(Pmcxi.rcvBuffer, 24, Cnt, 0, (Int32)(nFlw * 4 * 2));
