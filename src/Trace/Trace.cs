@@ -165,10 +165,10 @@ namespace IXTELIX.Trace
         /// </summary>
         private bool isTraceReady;
         /// <summary>
-        /// Set only after both stop and deallocate return ALLOK, so a failed attempt is retried on
-        /// the next Dispose or readiness check.
+        /// True until a constructor has defined the trace; afterwards set only after both stop and
+        /// deallocate return ALLOK, so a failed attempt is retried on the next Dispose or readiness check.
         /// </summary>
-        private bool isTraceDeallocated;
+        private bool isTraceDeallocated = true;
         /// <summary>
         /// Low six bits of the TRACETYPE, the signal index within its group.
         /// </summary>
@@ -238,7 +238,6 @@ namespace IXTELIX.Trace
             this.traceStartTrigger = startTriggerEvent;
             this.traceStopTrigger = null;
             this.TraceType = parameter;
-            this.isTraceDeallocated = false;
             PMCRTN tmp_result = PMCRTN.ALLOK;
             // domain holds the value AssignTraceParams chose during the TraceType assignment
             // above.
@@ -265,6 +264,7 @@ namespace IXTELIX.Trace
                         throw new Exception(string.Format("Couldn't Define the Trace. LORRETOR Return: {0}", tmp_result));
                     break;
             }
+            this.isTraceDeallocated = false;
         }
 
         /// <summary>
@@ -287,7 +287,6 @@ namespace IXTELIX.Trace
             this.traceStartTrigger = startTriggerEvent;
             this.traceStopTrigger = endTriggerEvent;
             this.TraceType = parameter;
-            this.isTraceDeallocated = false;
             PMCRTN tmp_result = PMCRTN.ALLOK;
             switch (domain)
             {
@@ -306,6 +305,7 @@ namespace IXTELIX.Trace
                         throw new Exception(string.Format("Couldn't Define the Trace. LORRETOR Return: {0}", tmp_result));
                     break;
             }
+            this.isTraceDeallocated = false;
         }
 
 
@@ -463,11 +463,12 @@ namespace IXTELIX.Trace
             }
 
             // A zero duration means no post-trigger window, so recording then depends on the stop
-            // trigger; the update rate is forced to 1 because the computed UpdateRate is 0.
+            // trigger; UpdateRate, computed as 0, is set to 1.
             if (durationMilliSec == 0)
             {
                 TraceParams.post_trigger_len = 0;
-                TraceParams.update_rate = 1;
+                UpdateRate = 1;
+                TraceParams.update_rate = UpdateRate;
             }
             else
             {
