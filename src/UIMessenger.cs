@@ -36,6 +36,7 @@ namespace IXTELIX
                             }
                         }
                         mutex.ReleaseMutex();   // Releases this process lock on memory mapped file
+                        mutex.Dispose();
                         await Task.Delay(1000);
                     }
                 }
@@ -59,6 +60,7 @@ namespace IXTELIX
                         writer.Write((int)-1);
                     }
                     mutex.ReleaseMutex();
+                    mutex.Dispose();
                     await Task.Delay(1000);
                 }
             }
