@@ -23,8 +23,7 @@ namespace IXTELIX
 
             get { return this._ipAddress; }
 
-            // Both branches store the value, so any string is accepted; TryParse does not filter
-            // it.
+            // A valid address or an empty string is stored; any other string is refused.
             set
 
             {
@@ -42,6 +41,10 @@ namespace IXTELIX
                 else
 
                 {
+
+                    if (!string.IsNullOrEmpty(value))
+
+                        throw new System.ArgumentException("Invalid IP Address");
 
                     this._ipAddress = value;
 
