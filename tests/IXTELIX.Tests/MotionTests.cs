@@ -67,6 +67,7 @@ namespace IXTELIX.Tests
             Assert.Equal(new[] { 0xB13, 0xB14, 0xB14, 0xB28 }, Sent());
             Assert.Equal(new[] { 1, 2, 1, 2 }, Words(0xB13)[0..4]);
             Assert.Equal(0.4, BitConverter.ToDouble(Payload(0xB13), 72));
+            Assert.Equal(PMCRTN.INVALIDPARAMS, pmc.SyncMotionSI(2, Two, Xs, Ys, new double[2], new[] { 1.0 }, new[] { 2.0, 2 }).PmcRtn);
         }
 
         [Fact]

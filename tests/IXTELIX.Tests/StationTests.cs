@@ -109,6 +109,8 @@ namespace IXTELIX.Tests
             AmslConfigureRtn configure = pmc.AmslConfigureWithMessage(new byte[] { 1 });
             Assert.Equal((PMCRTN)7, configure.PmcRtn);
             Assert.Equal("no bays" + Environment.NewLine + "line 7", configure.ErrMsg);
+            standIn.SetReply(3148, 7, Encoding.ASCII.GetBytes("no bays"));
+            Assert.Equal("no bays", pmc.AmslConfigureWithMessage(new byte[] { 1 }).ErrMsg);
         }
 
         [Fact]

@@ -103,6 +103,7 @@ namespace IXTELIX.Tests
             Assert.Equal(PMCRTN.ALLOK, pmc.DeleteStereotypeBoundaries(XBOTTYPE.M306, 1));
             Assert.Equal(PMCRTN.ALLOK, pmc.ReadStereotypeBoundaries(XBOTTYPE.M306, 1).PmcRtn);
             Assert.Equal(PMCRTN.ALLOK, pmc.WriteXBotPayloadSettings(3, new XBotPayloadSettings { payloadkg = 1 }));
+            Assert.Equal(4, Words(0xB1D)[0]);
             Assert.Equal(PMCRTN.ALLOK, pmc.ReadXBotPayloadSettings(3).PmcRtn);
             Assert.Equal(PMCRTN.ALLOK, pmc.SetMoverProperties(1, new[] { new MoverProperty { moverID = 3, propertyID = MOVERPROPERTY.PAYLOADKG_1, propertyValue = 1 } }));
             Assert.Equal(PMCRTN.ALLOK, pmc.GetMoverProperties(3).PmcRtn);
@@ -229,6 +230,9 @@ namespace IXTELIX.Tests
             Assert.True(File.Exists(Path.Combine(dir, "design.bin")));
             Directory.Delete(dir, true);
             Assert.Equal(new[] { 0xB3C, 0xB3D, 0xA48, 0xA49, 0xFF03, 0xFF0D, 0xC24 }, Sent());
+            string bare = "ixtelix-" + Guid.NewGuid() + ".bin";
+            Assert.Equal(PMCRTN.ALLOK, pmc.SaveDesignFileToPC(1, bare));
+            File.Delete(bare);
         }
 
         [Fact]
