@@ -9,7 +9,7 @@ namespace IXTELIX.Tests
         public ConnectionTests(StandInFixture f) : base(f) { }
 
         [Fact]
-        public void J1_ConnectCheckAndDisconnect()
+        public void ConnectCheckAndDisconnect()
         {
             Assert.Equal(TriState.TRUE, pmc.CheckTCPConnection());
             var other = new PMCCommands();

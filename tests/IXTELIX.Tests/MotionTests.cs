@@ -13,7 +13,7 @@ namespace IXTELIX.Tests
         private static readonly double[] Ys = { 0.3, 0.4 };
 
         [Fact]
-        public void J4_LevitationAndMobility()
+        public void LevitationAndMobility()
         {
             standIn.SetReply(0xF16, 0, Body(3, 2));
             Assert.Equal(PMCRTN.ALLOK, pmc.LevitationCommand(3, LEVITATEOPTIONS.LAND));
@@ -29,7 +29,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J5_SingleXbotMotion()
+        public void SingleXbotMotion()
         {
             byte[] travel = Body();
             BitConverter.GetBytes(1.25).CopyTo(travel, 0);
@@ -58,7 +58,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J6_MultiXbotMotion()
+        public void MultiXbotMotion()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.SyncMotionSI(2, Two, Xs, Ys, new double[2], new[] { 1.0, 1 }, new[] { 2.0, 2 }).PmcRtn);
             Assert.Equal(PMCRTN.ALLOK, pmc.AsyncMotionSI(2, ASYNCOPTIONS.MOVEALL, Two, Xs, Ys));
@@ -71,7 +71,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J7_MotionBufferAndMacros()
+        public void MotionBufferAndMacros()
         {
             standIn.SetReply(0xB15, 0, Body(0, 4));
             MotionBufferReturn buffer = pmc.MotionBufferControl(3, MOTIONBUFFEROPTIONS.CLEARBUFFER);
@@ -85,7 +85,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J8_TrajectoriesAndWaitUntil()
+        public void TrajectoriesAndWaitUntil()
         {
             var axes = new TrajectoryAxesDefinition { XAxis = true, YAxis = true };
             Assert.Equal(PMCRTN.ALLOK, pmc.SetTrajectory(1, 0.001, axes, "0.1,0.2\n0.2,0.3\n"));
@@ -97,7 +97,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J19_ForceMode()
+        public void ForceMode()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.SetXBotForceMode(3, FORCEMODEOPTION.ZFORCE, new XBotForceSetting { Fz = 2.5 }));
             Assert.Equal(PMCRTN.ALLOK, pmc.ReleaseXBotForceMode(3));
@@ -107,7 +107,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J20_Cams()
+        public void Cams()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.CamControlCommand(1, CAMOPTIONS.START_CAM, 2, 1, new[] { new CamAxisDataClass { MasterXID = 1 } }));
             Assert.Equal(PMCRTN.ALLOK, pmc.CamControlAdvancedCommand(1, CAMOPTIONS.START_CAM, 2, 1, new[] { new CamAxisDataClassExtended { MasterXID = 1 } }));
@@ -116,7 +116,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J23_PlanetsJerkVirtualXbotAndNoise()
+        public void PlanetsJerkVirtualXbotAndNoise()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.EditPlanetXbots(1, 1, new[] { 2 }, PLANETOPTIONS.ADDPLANETS));
             Assert.Equal(PMCRTN.ALLOK, pmc.SetJerkLimit(1, JERKLIMAXIS.X, 10));

@@ -10,7 +10,7 @@ namespace IXTELIX.Tests
         public StationTests(StandInFixture f) : base(f) { }
 
         [Fact]
-        public void J9_Groups()
+        public void Groups()
         {
             standIn.SetReply(0xB16, 0, Body(1, 2, 5, 6));
             Assert.Equal(PMCRTN.ALLOK, pmc.GroupControl(GROUPOPTIONS.CREATEGROUP, 4, 2, new[] { 5, 6 }).PmcRtn);
@@ -28,7 +28,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J10_StationsAndRails()
+        public void StationsAndRails()
         {
             standIn.SetReply(0xC32, 0, Body(3, 0, 10, 20, 30));
             Assert.Equal(PMCRTN.ALLOK, pmc.SendXbotToStation(1, 3, 2));
@@ -52,7 +52,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J11_AutomatedStationLine()
+        public void AutomatedStationLine()
         {
             standIn.SetReply(0xC51, 0, Body(1, 3, 1, 0, 1, 0, 1, 4));
             Assert.Equal(PMCRTN.ALLOK, pmc.AmslConfigure(new byte[] { 1, 2, 3 }));
@@ -114,7 +114,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J21_StarWheels()
+        public void StarWheels()
         {
             var sys = new SystemCommands();
             Assert.True(sys.ConnectToSpecificPMC("127.0.0.1"));

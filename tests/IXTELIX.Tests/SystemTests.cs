@@ -11,7 +11,7 @@ namespace IXTELIX.Tests
         public SystemTests(StandInFixture f) : base(f) { }
 
         [Fact]
-        public void J2_Mastership()
+        public void Mastership()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.GainMastership());
             Assert.Equal(TriState.FALSE, pmc.IsMaster());
@@ -24,7 +24,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J3_SystemStateAndActivation()
+        public void SystemStateAndActivation()
         {
             standIn.SetReply(0xA05, 0, Body((int)PMCSTATUS.PMC_FULLCTRL));
             Assert.Equal(PMCSTATUS.PMC_FULLCTRL, pmc.GetPMCStatus());
@@ -39,7 +39,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J12_ZonesAndFastActivation()
+        public void ZonesAndFastActivation()
         {
             byte[] zone = Body(5, 2, 7, 8);
             standIn.SetReply(0xA23, 0, zone);
@@ -76,7 +76,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J13_SectorsBordersAndFlyways()
+        public void SectorsBordersAndFlyways()
         {
             standIn.SetReply(0xA65, 0, Body(2, 4, 9));
             Assert.Equal(PMCRTN.ALLOK, pmc.SectorControl(1, SECTOROPERATION.ACTIVATE_SECTOR));
@@ -94,7 +94,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J14_StereotypesPayloadAndWeighing()
+        public void StereotypesPayloadAndWeighing()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.DefineMoverStereotype(XBOTTYPE.M306, 1, new MoverStereotypeData { payloadkg = 1.5 }));
             Assert.Equal(PMCRTN.ALLOK, pmc.ReadMoverStereotypeDefinition(XBOTTYPE.M306, 1).PmcRtn);
@@ -116,7 +116,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J15_StatusAndErrorReadout()
+        public void StatusAndErrorReadout()
         {
             byte[] status = Body(9, 0, (int)XBOTSTATE.XBOT_IDLE, 1);
             BitConverter.GetBytes(0.18).CopyTo(status, 16);
@@ -141,7 +141,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J16_AccidentsAndTrackingFailures()
+        public void AccidentsAndTrackingFailures()
         {
             standIn.SetReply(0xB2F, 0, Body(1, 0, 5));
             XBotIDs accidents = pmc.GetAllAccidentXbots();
@@ -156,7 +156,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J17_AutoLoadingZones()
+        public void AutoLoadingZones()
         {
             standIn.SetReply(0xC09, 0, Body(3, 6, 1, 1));
             var definition = new AutoLoadZoneDefinition { ZoneLengthm = 0.24, ZoneWidthm = 0.12 };
@@ -173,7 +173,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J18_GCode()
+        public void GCode()
         {
             byte[] text = Encoding.ASCII.GetBytes("G01 X1");
             byte[] reply = Body(text.Length, 0);
@@ -189,7 +189,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J22_XidScan()
+        public void XidScan()
         {
             Assert.Equal(PMCRTN.ALLOK, pmc.AutoScanXID(2));
             Assert.Equal(PMCRTN.ALLOK, pmc.GetXIDScanLocation(1, XBOTORIENTATION.Deg_0).PmcRtn);
@@ -201,7 +201,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J24_Compensation()
+        public void Compensation()
         {
             double[,,] data = new double[6, 2, 2];
             data[2, 1, 1] = 0.5;
@@ -212,7 +212,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J25_IoTimeLogsAndFiles()
+        public void IoTimeLogsAndFiles()
         {
             standIn.SetReply(0xB3C, 0, Body(1));
             standIn.SetReply(0xA48, 0, Body(2026, 12, 18, 12, 30, 15));
@@ -236,7 +236,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J26_ObsoleteFacadesShareOneConnection()
+        public void ObsoleteFacadesShareOneConnection()
         {
             var system = new SystemCommands();
             Assert.True(system.ConnectToSpecificPMC("127.0.0.1"));

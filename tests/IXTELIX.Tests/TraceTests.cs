@@ -26,7 +26,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J27_PositionTraceWithSoftwareTrigger()
+        public void PositionTraceWithSoftwareTrigger()
         {
             TraceReady(0.0, 0.5, 1.0);
             var traces = new TraceService(pmc);
@@ -45,7 +45,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J27_OtherTracesStopAndDeallocateAll()
+        public void OtherTracesStopAndDeallocateAll()
         {
             TraceReady(2.0);
             var traces = new TraceService(pmc);
@@ -65,7 +65,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J27_ObsoleteStaticTraceHelper()
+        public void ObsoleteStaticTraceHelper()
         {
             var system = new SystemCommands();
             Assert.True(system.ConnectToSpecificPMC("127.0.0.1"));

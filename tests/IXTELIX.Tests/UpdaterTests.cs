@@ -32,7 +32,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J28_UpdateThroughSpecificUpdater()
+        public void UpdateThroughSpecificUpdater()
         {
             var updater = new PmcUpdater();
             Assert.True(updater.ConnectToSpecificPmcUpdater("127.0.0.1"));
@@ -45,7 +45,7 @@ namespace IXTELIX.Tests
         }
 
         [Fact]
-        public void J28_ScanAndWholeProcedure()
+        public void ScanAndWholeProcedure()
         {
             var updater = new PmcUpdater();
             Assert.Equal(UpdaterConnectionRtn.CONNECTION_AVAILABLE, updater.ScanAllPmcUpdaters(out List<IPEndPoint> found));
