@@ -230,13 +230,10 @@ namespace IXTELIX
                     Int32 pmcError = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
                     if (pmcError != 0)
                     {
-                        // Bytes 16..N are a null-terminated UTF8 string when nonzero.
-                        int errLen = Math.Min(3000, Math.Min(BitConverter.ToInt32(Pmcxi.rcvBuffer, 4), Pmcxi.rcvBuffer.Length - 16));
-                        errMsg = errLen > 0 ? Encoding.UTF8.GetString(Pmcxi.rcvBuffer, 16, errLen) : string.Empty;
-                        // The text is cut at the first null, as in DecodeSaveConfigReply.
-                        int nullIdx = errMsg.IndexOf('\0');
-                        if (nullIdx >= 0) errMsg = errMsg.Substring(0, nullIdx);
-                        errMsg = errMsg.Replace("\n", Environment.NewLine);
+                        // Bytes 16..N are a null-terminated UTF8 string when nonzero, read only as
+                        // far as the reported body size and what rcvBuffer holds.
+                        errMsg = DecodeErrorText(Pmcxi.rcvBuffer, 16,
+                            Math.Min(BitConverter.ToInt32(Pmcxi.rcvBuffer, 4), Pmcxi.rcvBuffer.Length - 16));
                     }
                     // errMsg is filled only when the controller code is nonzero, and it stays
                     // empty on success.
@@ -581,16 +578,23 @@ namespace IXTELIX
             // Error text follows the 16-byte header, capped at 3000 bytes, and is read whenever
             // bytes remain, even on success. For example, a reported size of 48 gives errLen 32,
             // read from bytes 32 to 64.
-            int errLen = Math.Min(3000, payloadBytes - 16);
-            if (errLen > 0)
-            {
-                errMsg = Encoding.UTF8.GetString(rcvBuffer, p + 16, errLen);
-                int nullIdx = errMsg.IndexOf('\0');
-                // The text is cut at the first null, which drops anything after the terminator.
-                if (nullIdx >= 0) errMsg = errMsg.Substring(0, nullIdx);
-                errMsg = errMsg.Replace("\n", Environment.NewLine);
-            }
+            errMsg = DecodeErrorText(rcvBuffer, p + 16, payloadBytes - 16);
             return pmcError;
+        }
+
+        /// <summary>
+        /// Error text of up to 3000 bytes from offset, UTF8; empty when errLen is not positive.
+        /// The text is cut at the first null, which drops anything after the terminator, and each
+        /// "\n" becomes Environment.NewLine.
+        /// </summary>
+        private static string DecodeErrorText(byte[] rcvBuffer, int offset, int errLen)
+        {
+            errLen = Math.Min(3000, errLen);
+            if (errLen <= 0) return string.Empty;
+            string text = Encoding.UTF8.GetString(rcvBuffer, offset, errLen);
+            int nullIdx = text.IndexOf('\0');
+            if (nullIdx >= 0) text = text.Substring(0, nullIdx);
+            return text.Replace("\n", Environment.NewLine);
         }
 
         public int AmslGetConfigFromPMC(int designID, out byte[] configData,
