@@ -1,7 +1,8 @@
 /*
  * Writes text lines or raw bytes to a file path, creating its directory when needed.
  * SaveStringsToFile queues the write on a background task behind the one queued before it and
- * returns at once, so such writes run one at a time, in call order. SaveBytesToFile writes synchronously and reports success.
+ * returns at once, so such writes run one at a time, in call order. SaveBytesToFile writes
+ * synchronously and reports success.
  */
 using System;
 
