@@ -710,6 +710,7 @@ namespace IXTELIX
                     if (strIndex == "0")
                     {
                         byte[] buffer = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(var);
+                        Array.Clear(data, address, len);
                         if (buffer.Length < len)
                         {
                             Buffer.BlockCopy(buffer, 0, data, address, buffer.Length);
@@ -740,6 +741,7 @@ namespace IXTELIX
                         if (result == 0)
                         {
                             byte[] buffer = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(var);
+                            Array.Clear(data, address, len);
                             if (buffer.Length < len)
                             {
                                 Buffer.BlockCopy(buffer, 0, data, address, buffer.Length);
