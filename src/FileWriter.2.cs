@@ -30,7 +30,7 @@ namespace IXTELIX
             }
 
             //Check if directory exist:
-            if (!Directory.Exists(dirName))
+            if (!string.IsNullOrEmpty(dirName) && !Directory.Exists(dirName))
             {
                 Directory.CreateDirectory(dirName);
             }
@@ -68,7 +68,7 @@ namespace IXTELIX
                 dirName = Path.GetDirectoryName(filePath);
 
                 //Check if directory exist:
-                if (!Directory.Exists(dirName))
+                if (!string.IsNullOrEmpty(dirName) && !Directory.Exists(dirName))
                 {
                     Directory.CreateDirectory(dirName);
                 }
